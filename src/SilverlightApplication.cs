@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Ink;
-using System.Windows.Media.Animation;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Runtime.InteropServices.Automation;
@@ -186,7 +183,7 @@ namespace SolleTro.SilverlightApplicationLib
             }
 
             m_OOBApplicationFolderName = GetOOBFolderName(this.m_ApplicationOrigin.ToString(), this.m_DomainName);
-            m_OOBApplicationXapPath = "Todo";
+            m_OOBApplicationXapPath = Path.GetDirectoryName(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData)) + @"\AppData\LocalLow\Microsoft\Silverlight\OutOfBrowser\" + m_OOBApplicationFolderName + @"\application.xap";
             m_XapName = Path.GetFileName(this.m_ApplicationOrigin.ToString());
             // The flag is set last, so a failure partway through leaves the properties unreadable.
             _initializeFlag = true;
@@ -323,6 +320,19 @@ namespace SolleTro.SilverlightApplicationLib
 
         }
 
+        private static Dictionary<Uri, String> GetAllSilverlightApplicationFolderNames()
+        {
+            // The index folder holds one file per domain, named after it.
+            List<string> domainNames = new List<string>();
+            dynamic FSO = AutomationFactory.CreateObject("Scripting.FileSystemObject");
+
+            foreach (dynamic indexFile in FSO.GetFolder(GetIndexFilePath(string.Empty)).Files)
+            {
+                domainNames.Add(indexFile.Name);
+            }
+
+            return GetAllSilverlightApplicationFolderNames(domainNames.ToArray());
+        }
         private static Dictionary<Uri, String> GetAllSilverlightApplicationFolderNames(string [] domainNames)
         {
             if (_silverlightAppFolderNames == null)
@@ -462,6 +472,26 @@ namespace SolleTro.SilverlightApplicationLib
         {
             // Emulate is the default invocation mode.
             InvokeSilverlightApp(SLApplication,SllauncherPath, InvokationMode.Emulate);
+        }
+
+        public static void InvokeSilverlightApp(SilverlightApplication SLApplication, string SllauncherPath, InvokationMode im)
+        {
+            string arguments = string.Empty;
+            switch (im)
+            {
+                case InvokationMode.Install:
+                    arguments = "/install:\"" + SLApplication.OOBApplicationXapPath + "\" /origin:\"" + SLApplication.ApplicationOrigin + "\" /shortcut:desktop+startmenu /overwrite";
+                    break;
+                case InvokationMode.Emulate:
+                    arguments = "/emulate:\"" + SLApplication.OOBApplicationXapPath + "\" /origin:\"" + SLApplication.ApplicationOrigin + "\" /overwrite";
+                    break;
+                case InvokationMode.Uninstall:
+                    arguments = "/uninstall /origin:\"" + SLApplication.ApplicationOrigin + "\"";
+                    break;
+            }
+
+            dynamic WShell = AutomationFactory.CreateObject("WScript.Shell");
+            WShell.Run("\"" + SllauncherPath + "\" " + arguments);
         }
 
         private static string _tempISPath = string.Empty;
