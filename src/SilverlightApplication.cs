@@ -476,17 +476,18 @@ namespace SolleTro.SilverlightApplicationLib
 
         public static void InvokeSilverlightApp(SilverlightApplication SLApplication, string SllauncherPath, InvokationMode im)
         {
+            string origin = "/origin:\"" + SLApplication.ApplicationOrigin + "\"";
             string arguments = string.Empty;
             switch (im)
             {
                 case InvokationMode.Install:
-                    arguments = "/install:\"" + SLApplication.OOBApplicationXapPath + "\" /origin:\"" + SLApplication.ApplicationOrigin + "\" /shortcut:desktop+startmenu /overwrite";
+                    arguments = "/install:\"" + SLApplication.OOBApplicationXapPath + "\" " + origin + " /shortcut:desktop+startmenu /overwrite";
                     break;
                 case InvokationMode.Emulate:
-                    arguments = "/emulate:\"" + SLApplication.OOBApplicationXapPath + "\" /origin:\"" + SLApplication.ApplicationOrigin + "\" /overwrite";
+                    arguments = "/emulate:\"" + SLApplication.OOBApplicationXapPath + "\" " + origin + " /overwrite";
                     break;
                 case InvokationMode.Uninstall:
-                    arguments = "/uninstall /origin:\"" + SLApplication.ApplicationOrigin + "\"";
+                    arguments = "/uninstall " + origin;
                     break;
             }
 
