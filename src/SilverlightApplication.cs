@@ -183,7 +183,7 @@ namespace SolleTro.SilverlightApplicationLib
             }
 
             m_OOBApplicationFolderName = GetOOBFolderName(this.m_ApplicationOrigin.ToString(), this.m_DomainName);
-            m_OOBApplicationXapPath = Path.GetDirectoryName(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData)) + @"\AppData\LocalLow\Microsoft\Silverlight\OutOfBrowser\" + m_OOBApplicationFolderName + @"\application.xap";
+            m_OOBApplicationXapPath = Path.GetDirectoryName(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData)) + @"\LocalLow\Microsoft\Silverlight\OutOfBrowser\" + m_OOBApplicationFolderName + @"\application.xap";
             m_XapName = Path.GetFileName(this.m_ApplicationOrigin.ToString());
             // The flag is set last, so a failure partway through leaves the properties unreadable.
             _initializeFlag = true;
@@ -364,10 +364,11 @@ namespace SolleTro.SilverlightApplicationLib
             string indexFilePath = GetIndexFilePath(domainName);
 
             dynamic FSO = AutomationFactory.CreateObject("Scripting.FileSystemObject");
+            dynamic TextStream = null;
 
             try
             {
-                dynamic TextStream = FSO.OpenTextFile(indexFilePath);
+                TextStream = FSO.OpenTextFile(indexFilePath);
                 string tempRecord = string.Empty;
 
                 while (true)
@@ -389,16 +390,23 @@ namespace SolleTro.SilverlightApplicationLib
             {
                 throw new InvalidDomainException("Please check the Domain Name Given : "+ex.Message);
             }
+            finally
+            {
+                if (TextStream != null)
+                {
+                    TextStream.Close();
+                }
+            }
         }
 
 
         private static string GetIndexFilePath(string domainName)
         {
             string filePath = string.Empty;
-            // The parent of the roaming application data folder is taken as the user profile root,
-            // and the LocalLow path is built from there.
+            // The parent of the roaming application data folder is the user's AppData folder, and
+            // the LocalLow path is built from there.
             filePath = Path.GetDirectoryName(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData));
-            filePath = filePath + @"\AppData\LocalLow\Microsoft\Silverlight\OutOfBrowser\index\" + domainName;
+            filePath = filePath + @"\LocalLow\Microsoft\Silverlight\OutOfBrowser\index\" + domainName;
             return filePath;
         }
         private static void AddToFolderNameDictionary(string tempRecord, string domainName)
@@ -501,7 +509,7 @@ namespace SolleTro.SilverlightApplicationLib
             string path = string.Empty;
 
             string folder = Path.GetDirectoryName(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData));
-            folder= folder + @"\AppData\LocalLow\Microsoft\Silverlight\is\";
+            folder= folder + @"\LocalLow\Microsoft\Silverlight\is\";
 
             dynamic FSO = AutomationFactory.CreateObject("Scripting.FileSystemObject");
 

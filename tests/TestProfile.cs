@@ -10,7 +10,8 @@ using Xunit;
 namespace SolleTro.SilverlightApplicationLib.Tests
 {
     /// <summary>
-    /// A user profile in a temporary folder, set up before any test runs, with the index files of two domains.
+    /// A user profile in a temporary folder, laid out as on Windows (application data is AppData\Roaming), set up
+    /// before any test runs, with the index files of two domains.
     /// </summary>
     internal static class TestProfile
     {
@@ -24,9 +25,9 @@ namespace SolleTro.SilverlightApplicationLib.Tests
         [ModuleInitializer]
         internal static void Create()
         {
-            Directory.CreateDirectory(Path.Combine(Root, ".config"));
+            Directory.CreateDirectory(Path.Combine(Root, "AppData", "Roaming"));
             Directory.CreateDirectory(Path.Combine(m_Silverlight, "is"));
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Root, ".config"));
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Root, "AppData", "Roaming"));
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(m_Silverlight, "is"));
             WriteIndex("localhost", true, "1234567890\t" + Demo, "2345678901\t" + Notes);
             WriteIndex("www.example.com", true, "3456789012\t" + Shop);
@@ -47,7 +48,7 @@ namespace SolleTro.SilverlightApplicationLib.Tests
 
         public static string XapPath(string appId)
         {
-            return Root + @"\AppData\LocalLow\Microsoft\Silverlight\OutOfBrowser\" + appId + @"\application.xap";
+            return Path.Combine(Root, "AppData") + @"\LocalLow\Microsoft\Silverlight\OutOfBrowser\" + appId + @"\application.xap";
         }
     }
 }

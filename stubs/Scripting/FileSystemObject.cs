@@ -67,6 +67,15 @@ namespace Scripting
             m_Position = end + 1;
             return line.EndsWith("\r") ? line.Substring(0, line.Length - 1) : line;
         }
+
+        /// <summary>
+        /// Ends the stream. The file was read whole when it was opened, so no handle stays open.
+        /// </summary>
+        public void Close()
+        {
+            m_Text = string.Empty;
+            m_Position = 0;
+        }
     }
 
     public class Folder
