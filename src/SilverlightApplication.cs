@@ -214,7 +214,7 @@ namespace SolleTro.SilverlightApplicationLib
         }
         private string GetOOBFolderName(string appOrigin,string domainName)
         {
-            string templink = string.Empty;
+            string folderName = string.Empty;
             if (_silverlightAppFolderNames == null)
             {
                 GetAllSilverlightApplicationFolderNames(domainName);
@@ -225,14 +225,14 @@ namespace SolleTro.SilverlightApplicationLib
             // A lookup that still fails throws KeyNotFoundException.
             if (_silverlightAppFolderNames.ContainsKey(new Uri(appOrigin)))
             {
-                templink = _silverlightAppFolderNames[new Uri(appOrigin)];
+                folderName = _silverlightAppFolderNames[new Uri(appOrigin)];
             }
             else
             {
                 GetAllSilverlightApplicationFolderNames(domainName);
-                templink = _silverlightAppFolderNames[new Uri(appOrigin)];
+                folderName = _silverlightAppFolderNames[new Uri(appOrigin)];
             }
-            return templink;
+            return folderName;
         }
         public void InvokeSilverlightApp()
         {
@@ -257,12 +257,12 @@ namespace SolleTro.SilverlightApplicationLib
             // is deleted afterwards.
             string tempFileName = Guid.NewGuid().ToString();
 
-            IsolatedStorageFile myFile = IsolatedStorageFile.GetUserStoreForApplication();
-            IsolatedStorageFileStream tempRecord = new IsolatedStorageFileStream(tempFileName, FileMode.Create, myFile);
-            tempRecord.Close();
+            IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication();
+            IsolatedStorageFileStream tempFile = new IsolatedStorageFileStream(tempFileName, FileMode.Create, store);
+            tempFile.Close();
             
             string path = FindISFilePath(tempFileName);
-            myFile.DeleteFile(tempFileName);
+            store.DeleteFile(tempFileName);
 
             return path;
         }
@@ -513,8 +513,8 @@ namespace SolleTro.SilverlightApplicationLib
 
             dynamic FSO = AutomationFactory.CreateObject("Scripting.FileSystemObject");
 
-            dynamic returnAll = FSO.GetFolder(folder);
-            GetISFilePathInRootFolder(returnAll, fileName);
+            dynamic rootFolder = FSO.GetFolder(folder);
+            GetISFilePathInRootFolder(rootFolder, fileName);
 
             // The result is passed back through the static _tempISPath field set by the recursive
             // search, not through a return value.
