@@ -506,8 +506,6 @@ namespace SolleTro.SilverlightApplicationLib
         private static string _tempISPath = string.Empty;
         private static string FindISFilePath(string fileName)
         {
-            string path = string.Empty;
-
             string folder = Path.GetDirectoryName(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData));
             folder= folder + @"\LocalLow\Microsoft\Silverlight\is\";
 
@@ -518,8 +516,7 @@ namespace SolleTro.SilverlightApplicationLib
 
             // The result is passed back through the static _tempISPath field set by the recursive
             // search, not through a return value.
-            path = _tempISPath;
-            return path;
+            return _tempISPath;
             
         }
 
